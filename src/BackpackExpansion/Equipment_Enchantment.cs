@@ -24,8 +24,6 @@ namespace BackpackExpansion
                 if (_enchantmentID == -30441) //X-Essence Stone Hold
                     (__instance as Bag).Container.m_bonusContainerCapacity += 60;
             }
-
-            return;
         }
     }
 }
